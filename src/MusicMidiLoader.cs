@@ -1,0 +1,74 @@
+using System;
+using System.Collections;
+using System.IO;
+using NAudio.Midi;
+using UnityEngine;
+
+/// <summary>
+/// Loads the song's audio from a local asset bundle and its chart from a .mid file, then parses the
+/// chart.
+/// </summary>
+public class MusicMidiLoader
+{
+	public static AssetBundleCreateRequest bundleRequest;
+
+	public static IEnumerator LoadMusicAndMidi(int selectedSong)
+	{
+		// A bundle left from an earlier song is fully unloaded first, since the same file cannot
+		// be loaded while a bundle from it is still open.
+		Resources.UnloadUnusedAssets();
+		if (bundleRequest != null && bundleRequest.assetBundle != null)
+		{
+			bundleRequest.assetBundle.Unload(true);
+			bundleRequest = null;
+		}
+		string bundleUrl = Path.Combine(LocalStorage.GetLocalPath(), "song_" + selectedSong + "/songs");
+		bundleRequest = AssetBundle.LoadFromFileAsync(bundleUrl);
+		yield return bundleRequest;
+		string wavFile;
+		if (bundleRequest == null || bundleRequest.assetBundle == null)
+		{
+			Debug.Log("Loading Bundle from local: Null!");
+			GameManager.RestartGameFromError();
+		}
+		else
+		{
+			// The asset name is the song number and the lowercased difficulty, for example
+			// "3_hard".
+			wavFile = selectedSong + "_" + GameManager.gameDifficulty.ToString().ToLower();
+			Debug.Log("Bundle loaded, loading WAV: " + wavFile);
+			UnityEngine.Object clip = bundleRequest.assetBundle.LoadAsset(wavFile) as AudioClip;
+			yield return clip;
+			Debug.Log("Music loaded from local :D");
+			GameManager.instanceRef.musicLoaded = true;
+			GameManager.instanceRef.rhythmGame.SetAudioClip((AudioClip) clip);
+			clip = null;
+		}
+		if (bundleRequest != null && bundleRequest.assetBundle != null)
+		{
+			// Unloading with false keeps the AudioClip that was already handed to the rhythm game.
+			bundleRequest.assetBundle.Unload(false);
+		}
+		GC.Collect();
+		Resources.UnloadUnusedAssets();
+		// The chart path uses the difficulty name without lowercasing it, unlike the audio asset
+		// name.
+		wavFile = Path.Combine(LocalStorage.GetLocalPath(), "song_" + selectedSong + "/" + GameManager.gameDifficulty + ".mid");
+		Debug.Log("Start downloading MIDI: " + wavFile);
+		// The MIDI file is read synchronously by the constructor, which throws if the file cannot
+		// be read. The WWW is used only for its error text.
+		GameManager.instanceRef.midiParser.midi = new MidiFile(wavFile);
+		WWW www = new WWW(wavFile);
+		yield return GameManager.instanceRef.midiParser.midi;
+		if (GameManager.instanceRef.midiParser.midi == null)
+		{
+			Debug.Log("Getting midi: " + www.error);
+			GameManager.RestartGameFromError();
+		}
+		else
+		{
+			Debug.Log("Getting midi OK: " + wavFile);
+			GameManager.instanceRef.midiParser.Initialize();
+		}
+	}
+}
