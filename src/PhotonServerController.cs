@@ -402,6 +402,7 @@ public class PhotonServerController : MonoBehaviour
 	
     public enum MultiplayerActions
     {
+        None,
         Create,
         JoinPrivate,
 		Random
