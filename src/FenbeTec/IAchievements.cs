@@ -1,0 +1,9 @@
+namespace FenbeTec
+{
+    public interface IAchievements
+    {
+        void UnlockAchievement(string achievementId);
+        void UpdateAchievementProgress(string achievementId, int steps, int totalSteps);
+        void ShowAchievements();
+    }
+}

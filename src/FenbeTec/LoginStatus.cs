@@ -1,0 +1,8 @@
+namespace FenbeTec
+{
+    public enum LoginStatus
+    {
+        LoggedOut,
+        LoggedIn
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the Fyber ad network SDK: only its namespace is used.
+namespace FyberPlugin
+{
+    public class Fyber
+    {
+    }
+}

@@ -1,0 +1,6 @@
+// Stands in for Photon PUN's ConnectionState.
+public enum ConnectionState
+{
+    Disconnected,
+    Connected
+}

@@ -1,0 +1,6 @@
+// Stands in for Photon PUN's PhotonTargets.
+public enum PhotonTargets
+{
+    All,
+    Others
+}

@@ -1,0 +1,6 @@
+// Stands in for Photon PUN's RoomOptions.
+public class RoomOptions
+{
+    public bool IsVisible = true;
+    public byte MaxPlayers;
+}
