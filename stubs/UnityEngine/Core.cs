@@ -257,6 +257,15 @@ namespace UnityEngine
 			Input.keysDown.Clear();
 		}
 
+		// Stand-in hook: the engine logs a script's exception and goes on; a test may have it thrown.
+		public static bool throwErrors;
+
+		static void Fail(Exception e)
+		{
+			Debug.LogError(e);
+			if (throwErrors) throw e;
+		}
+
 		public static void Broadcast(string method, params object[] args)
 		{
 			foreach (var b in behaviours.ToArray())
@@ -285,7 +294,7 @@ namespace UnityEngine
 			}
 			if (m == null) return false;
 			try { m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
-			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+			catch (TargetInvocationException e) { Fail(e.InnerException); }
 			return true;
 		}
 
@@ -353,7 +362,7 @@ namespace UnityEngine
 				var top = c.stack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
-				catch (Exception ex) { Debug.LogError(ex); Stop(c); return; }
+				catch (Exception ex) { Stop(c); Fail(ex); return; }
 				if (!more) { c.stack.Pop(); if (c.stack.Count == 0) Stop(c); continue; }
 				if (top.Current is IEnumerator sub) { c.stack.Push(sub); continue; }
 				c.wait = top.Current;
