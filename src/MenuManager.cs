@@ -89,6 +89,12 @@ public class MenuManager : MonoBehaviour
             return;
         }
 
+        // Every lobby load resets difficulty, mode and the faked online flag, because a finished
+        // match may have changed them; before the controllers, where a story relaunch sets its own.
+        GameManager.gameDifficulty = GameManager.GameDifficulies.Easy;
+        gameMode = GameManager.GameModes.Single;
+        GameManager.isFakedOnlineMode = false;
+
         // Runs before the other steps because LobbyController._main and the controller states are
         // set in Initialize.
         InitializeAllControllers();
@@ -96,11 +102,6 @@ public class MenuManager : MonoBehaviour
         ///Show rate button
         panelRateUs.TryShowPanel();
 
-        // Every lobby load resets difficulty, mode and the faked online flag, because a finished
-        // match may have changed them.
-        GameManager.gameDifficulty = GameManager.GameDifficulies.Easy;
-        gameMode = GameManager.GameModes.Single;
-        GameManager.isFakedOnlineMode = false;
         languageWasChanged = false;
 
         LoadLastCharacter();
