@@ -75,13 +75,13 @@ public class ButtonShop : MonoBehaviour {
 			switch(buttonOrder)
 			{
 				case "pack1":
-					textPrice.text = IAPManager.GetRealPrice (0) + " " + IAPManager.products [0].currencyCode;
+					textPrice.text = IAPManager.GetRealPrice (0) + " " + IAPManager.products.Find (p => p.productId == IAPManager.productIds [0])?.currencyCode;
 					break;
 				case "pack2":
-					textPrice.text = IAPManager.GetRealPrice (1) + " " + IAPManager.products [1].currencyCode;
+					textPrice.text = IAPManager.GetRealPrice (1) + " " + IAPManager.products.Find (p => p.productId == IAPManager.productIds [1])?.currencyCode;
 					break;
 				case "pack3":
-					textPrice.text = IAPManager.GetRealPrice (2) + " " + IAPManager.products [2].currencyCode;
+					textPrice.text = IAPManager.GetRealPrice (2) + " " + IAPManager.products.Find (p => p.productId == IAPManager.productIds [2])?.currencyCode;
 					break;
 				default:
 						Debug.Log ("default price");
