@@ -77,7 +77,19 @@ static class World
 	/// <summary>A component on a new object with every unset reference filled, as a scene holds it.</summary>
 	public static T Make<T>() where T : Component
 	{
-		return (T)Fill(new GameObject(typeof(T).Name).AddComponent(typeof(T)));
+		return (T)Add(typeof(T));
+	}
+
+	// As a scene load does, the fields are set before Awake and OnEnable run.
+	static Component Add(Type t)
+	{
+		GameObject g = new GameObject(t.Name);
+		g.SetActive(false);
+		Component c = g.AddComponent(t);
+		made[t] = c;
+		Fill(c);
+		g.SetActive(true);
+		return c;
 	}
 
 	static object Fill(object target)
@@ -128,12 +140,7 @@ static class World
 				return new GameObject(t.Name).AddComponent(t);
 			}
 			Component c;
-			if (!made.TryGetValue(t, out c) || c == null)
-			{
-				made[t] = c = new GameObject(t.Name).AddComponent(t);
-				Fill(c);
-			}
-			return c;
+			return made.TryGetValue(t, out c) && c != null ? c : Add(t);
 		}
 		if (typeof(UnityEngine.Object).IsAssignableFrom(t) || t.IsClass && t.IsDefined(typeof(SerializableAttribute)) && t.GetConstructor(Type.EmptyTypes) != null && t != typeof(string))
 		{
