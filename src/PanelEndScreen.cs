@@ -84,6 +84,7 @@ public class PanelEndScreen : MonoBehaviour
 		// was pressed.
 		if (this.rewardVideoClaimed)
 		{
+			this.rewardVideoClaimed = false;
 			MenuManager.avoidShowAds = true;
 			this.buttonDoubleCurrency.SetActive(false);
 			// Adding three times the earned currency makes the total four times as much. For
