@@ -190,6 +190,7 @@ public class GameSceneTests
 		Assert.Equal(restart, end.buttonRestart.activeSelf);
 		Assert.Equal(next, end.buttonNextStoryLevel.activeSelf);
 		Assert.Equal(story, end.buttonDoubleCurrency.activeSelf);
+		Assert.Equal(story ? "interstitial" : "video", Singleton<FenbeTec.AdsManager>.Instance.lastShown);
 		if (restart) end.RestartLevel();
 		EngineLoop.Step();
 		Assert.Equal(restart ? "Game" : "", Scene);

@@ -7,15 +7,18 @@ namespace FenbeTec
     {
         public bool videoAvailable = true;
         public event Action OnAdShowComplete;
+        // Stand-in hook: the kind of the last ad shown.
+        public string lastShown;
 
         public bool IsRewardedVideoAdAvailable() { return videoAvailable; }
-        public void ShowRewardedVideoAd() { Complete(); }
-        public void ShowInterstitialAd() { Complete(); }
-        public void ShowVideoAd() { Complete(); }
+        public void ShowRewardedVideoAd() { Complete("rewarded video"); }
+        public void ShowInterstitialAd() { Complete("interstitial"); }
+        public void ShowVideoAd() { Complete("video"); }
 
         // Every ad is over at once.
-        private void Complete()
+        private void Complete(string kind)
         {
+            lastShown = kind;
             if (OnAdShowComplete != null) OnAdShowComplete();
         }
     }
