@@ -1,4 +1,4 @@
-// Stands in for Photon PUN's PhotonView: sends RPCs to this object's [PunRPC] methods or to the other player.
+// Stands in for Photon PUN's PhotonView: sends RPCs to the other player and, to All, to this object's [PunRPC] methods.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -7,9 +7,9 @@ public class PhotonView : MonoBehaviour
 {
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others)
-            PhotonNetwork.sentToOthers.Add((methodName, parameters));
-        else
+        // As PUN, All reaches the other player too and runs here at once.
+        PhotonNetwork.sentToOthers.Add((methodName, parameters));
+        if (target == PhotonTargets.All)
             Call(methodName, parameters);
     }
 
