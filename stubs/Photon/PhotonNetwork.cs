@@ -33,6 +33,8 @@ public static class PhotonNetwork
     public static void Disconnect()
     {
         LeaveRoom();
+        // A disconnected client gets no more answers from the server.
+        pending.Clear();
         connectionState = ConnectionState.Disconnected;
     }
 
