@@ -31,7 +31,6 @@ public class EnergyTimeGenerator : MonoBehaviour {
 				UserManager.user.life24HoursExpireTime = string.Empty;
 				UserManager.SaveUserLocalData ();
 				RestartTimer ();
-				SetNextLifeTime ();
 				userHave24hLifes = false;
 			} else {
 				userHave24hLifes = true;
