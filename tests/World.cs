@@ -21,6 +21,7 @@ using Xunit;
 static class World
 {
 	static Dictionary<Type, Component> made = new Dictionary<Type, Component>();
+	public static System.Collections.Specialized.NameValueCollection posted;
 
 	public static void Reset()
 	{
@@ -142,7 +143,7 @@ static class World
 		return null;
 	}
 
-	/// <summary>Serves a folder over HTTP on this machine; returns its base URL.</summary>
+	/// <summary>Serves a folder over HTTP on this machine (a POST's form is kept in posted); returns its base URL.</summary>
 	public static string Serve(string folder)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -157,6 +158,7 @@ static class World
 			while (http.IsListening)
 			{
 				HttpListenerContext context = http.GetContext();
+				if (context.Request.HttpMethod == "POST") posted = System.Web.HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
 				string path = Path.Combine(folder, context.Request.Url.AbsolutePath.TrimStart('/'));
 				if (File.Exists(path))
 				{
