@@ -60,6 +60,10 @@ public class ButtonShop : MonoBehaviour {
 		}
 
 		IAPManager.OnRequestFinished += UpdatePrices;
+		if (shopElementType == ShopElementTypes.IAP)
+		{
+			if (IAPManager.productsReceived) UpdatePrices (); else IAPManager.RequestProducts ();
+		}
 	}
 
 	public void OnDestroy()

@@ -369,6 +369,7 @@ public class MenuManager : MonoBehaviour
             return;
         }
         UserManager.SaveUserName(inputSetUserName.text);
+        menuUiController.UpdateUserInfo();
         PlayerPrefs.SetInt("FIRST_TIME", 1);
         menuUiController.ClosePanelUserName();
     }

@@ -100,6 +100,7 @@ public class LobbyTests
 		m.SetUserName();
 		UserManager.LoadUser();
 		Assert.Equal(saved ?? old, U.name);
+		Assert.Equal(saved ?? old, Ui.textUserName.text);
 		Assert.Equal(saved == null, Ui.panel_UserName.activeSelf);
 		Assert.Equal(saved != null, PlayerPrefs.HasKey("FIRST_TIME"));
 	}

@@ -18,17 +18,22 @@ public class StoreTests
 		return b;
 	}
 
+	// The Lobby's pack buttons ask the store on their start, after Login initialized it.
+	static string[] Packs()
+	{
+		return new[] { "pack1", "pack2", "pack3" }.Select(p => Shop(T.IAP, p)).Select(p => p.textPrice.text + p.coinSprite.gameObject.activeSelf).ToArray();
+	}
+
 	static string[] Prices(params string[] listed)
 	{
 		World.Lobby();
 		foreach (string id in listed)
 			IAP.catalogue.Add(new IAPProduct { productId = "com.mitato.shmusic." + id, price = id[4] + ".99", currencyCode = "C" + id[4] });
-		ButtonShop[] packs = new[] { "pack1", "pack2", "pack3" }.Select(p => Shop(T.IAP, p)).ToArray();
 		IAPManager.Initialize();
-		IAPManager.RequestProducts();
+		string[] first = Packs();
 		IAP.catalogue.Clear();
-		IAPManager.RequestProducts();
-		return packs.Select(p => p.textPrice.text + p.coinSprite.gameObject.activeSelf).ToArray();
+		Assert.Equal(first, Packs());
+		return first;
 	}
 
 	[Fact]
