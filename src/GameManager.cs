@@ -44,9 +44,10 @@ public class GameManager : Singleton<GameManager>
         instanceRef = this;
         player_Mine = new Player { user = UserManager.user, characterModel = MenuManager.currentCharacterModelId };
         // The chart's timing uses the bpm of the song about to play.
-        if (Menu_MusicSelection.currentSong <= SongsManager.songs.Count)
+        SongsManager.Song song = Menu_MusicSelection.CurrentSong();
+        if (song != null)
         {
-            BaseRhythmGame.musicBpm = SongsManager.songs[Menu_MusicSelection.currentSong - 1].bpm;
+            BaseRhythmGame.musicBpm = song.bpm;
         }
         StartCoroutine(MusicMidiLoader.LoadMusicAndMidi(Menu_MusicSelection.currentSong));
     }

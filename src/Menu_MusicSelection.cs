@@ -18,7 +18,7 @@ public class Menu_MusicSelection : MonoBehaviour
     }
 
     // Null while the list lacks the current song (e.g. songs.json could not be had).
-    static SongsManager.Song CurrentSong()
+    public static SongsManager.Song CurrentSong()
     {
         return currentSong >= 1 && currentSong <= SongsManager.songs.Count ? SongsManager.songs[currentSong - 1] : null;
     }
