@@ -153,7 +153,8 @@ public class ButtonShop : MonoBehaviour {
 				AudioManager.PlaySound ("get_life");
 				UserManager.SpendCurrency (priceCurrency);
 			}
-			EnergyTimeGenerator.RestartTimer ();
+			if (UserManager.user.lifes >= AppConfig.numMaxLifes)
+				EnergyTimeGenerator.RestartTimer ();
 			MenuUIController._main.UpdateEnergyBar ();
 			MenuUIController._main.UpdateUserInfo ();
 			UserManager.SaveUserLocalData ();

@@ -162,18 +162,20 @@ public class CharacterSelectionScrollCircle : MonoBehaviour {
 	public float GetClosestPoint(float currentAngle, int numSteps)
 	{
 		float dist = float.PositiveInfinity;
+		float closest = 0;
 		float step = 360 / numSteps;
 
 		for (int i = 0; i < numSteps; i++)
 		{
 			float pointPosition = step * i;
-			if (currentAngle - pointPosition < dist)
+			if (Mathf.Abs(currentAngle - pointPosition) < dist)
 			{
-				dist = pointPosition;
+				dist = Mathf.Abs(currentAngle - pointPosition);
+				closest = pointPosition;
 			}
 		}
 
-		return dist;
+		return closest;
 	}
 
 	public CharacterSelectionButton GetFurthestPoint()

@@ -55,9 +55,16 @@ public class MusicMidiLoader
 		// name.
 		wavFile = Path.Combine(LocalStorage.GetLocalPath(), "song_" + selectedSong + "/" + GameManager.gameDifficulty + ".mid");
 		Debug.Log("Start downloading MIDI: " + wavFile);
-		// The MIDI file is read synchronously by the constructor, which throws if the file cannot
-		// be read. The WWW is used only for its error text.
-		GameManager.instanceRef.midiParser.midi = new MidiFile(wavFile);
+		// The MIDI file is read synchronously by the constructor; a file it cannot read leaves no
+		// chart. The WWW is used only for its error text.
+		try
+		{
+			GameManager.instanceRef.midiParser.midi = new MidiFile(wavFile);
+		}
+		catch (Exception)
+		{
+			GameManager.instanceRef.midiParser.midi = null;
+		}
 		WWW www = new WWW(wavFile);
 		yield return GameManager.instanceRef.midiParser.midi;
 		if (GameManager.instanceRef.midiParser.midi == null)
@@ -70,5 +77,6 @@ public class MusicMidiLoader
 			Debug.Log("Getting midi OK: " + wavFile);
 			GameManager.instanceRef.midiParser.Initialize();
 		}
+		www.Dispose();
 	}
 }

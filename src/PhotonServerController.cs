@@ -208,12 +208,12 @@ public class PhotonServerController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Random matches go through the lobby room list, so this handler only matters if a join by
-	/// name fails; for Random it falls back to hosting.
+	/// Called when a join by name fails: for Random (a listed room taken first) it falls back to
+	/// hosting.
 	/// </summary>
-	public virtual void OnPhotonRandomJoinFailed()
+	public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg)
 	{
-		Debug.Log("OnPhotonRandomJoinFailed()");
+		Debug.Log("OnPhotonJoinRoomFailed()");
 		
 		//if user has created a random room but nobody joined...
 		if(multiplayerAction == MultiplayerActions.Random)

@@ -79,11 +79,12 @@ public class GameSceneTests
 		Assert.Equal(4, MidiParser.numKeys);
 	}
 
-	[Fact]
-	public void AMissingBundleReturnsToTheLobby()
+	[Theory, InlineData(false), InlineData(true)]
+	public void AMissingBundleOrChartReturnsToTheLobby(bool bundle)
 	{
 		Game(bundle: false);
-		EngineLoop.throwErrors = false;
+		if (bundle)
+			File.Copy(World.Content(2) + "/song_2/songs", LocalStorage.GetLocalPath() + "song_2/songs");
 		Assert.True(EngineLoop.RunUntil(() => Scene == "Lobby"));
 	}
 

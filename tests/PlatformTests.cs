@@ -129,11 +129,15 @@ public class PlatformTests
 		Assert.Equal((3, "Net", 2, "v"), (p.IdAdsPlatform, p.Name, p.VideoPriority, p.VideoCode));
 	}
 
-	[Fact]
-	public void DownloadAdsInfoGivesFalseOnAServerError()
+	[Theory, InlineData(false), InlineData(true)]
+	public void DownloadAdsInfoGivesFalseOnAServerErrorOrNoAnswerIn5s(bool silent)
 	{
 		World.Reset();
-		Assert.Equal((false, null), Download(World.Serve(World.Content(0)) + "ads"));
+		var server = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		server.Start();
+		string url = silent ? "http://localhost:" + ((System.Net.IPEndPoint)server.LocalEndpoint).Port + "/" : World.Serve(World.Content(0));
+		Assert.Equal((false, null), Download(url + "ads"));
+		server.Stop();
 	}
 
 	[Fact]

@@ -64,7 +64,7 @@ namespace FenbeTec{
         [SerializeField] private string ios_video_priority;
         [SerializeField] private string ios_banner_code;
         [SerializeField] private string ios_interstitial_code;
-        private string ios_video_code;
+        [SerializeField] private string ios_video_code;
         [SerializeField] private string ios_native_code;
         [SerializeField] private string ios_app_code;
 

@@ -24,16 +24,16 @@ namespace FenbeTec {
                 }
             }
 
-            // After a timeout with no error, neither branch runs and onDownloaded is never
-            // invoked.
+            // A timeout with no error counts as a failed download.
             if (dl.isDone && dl.error == null) {
                 Debug.Log(dl.text);
                 var gameAd = JsonUtility.FromJson<GameAdvertisementInfo>(dl.text);
                 onDownloaded.Invoke(true, gameAd);
             }
-            if (dl.error != null) {
+            else {
                 onDownloaded.Invoke(false, null);
             }
+            dl.Dispose();
         }
         public static string GetMd5Hash(MD5 md5Hash, string input) {
 

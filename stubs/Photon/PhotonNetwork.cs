@@ -60,13 +60,13 @@ public static class PhotonNetwork
         Send("OnJoinedRoom");
     }
 
-    // Joins an open room by name; where there is none, PUN's random-join failure callback.
+    // Joins an open room by name; where there is none, PUN's join-room failure callback with its code and message.
     public static void JoinRoom(string roomName)
     {
         Room r;
         if (!rooms.TryGetValue(roomName, out r) || !r.IsOpen)
         {
-            Send("OnPhotonRandomJoinFailed");
+            Send("OnPhotonJoinRoomFailed", (object)new object[] { (short)32758, "Game does not exist" });
             return;
         }
         r.players++;

@@ -53,6 +53,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public static float Abs(float f) { return f < 0 ? -f : f; }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0f, 1f); }
