@@ -168,9 +168,10 @@ public class CharacterSelectionScrollCircle : MonoBehaviour {
 		for (int i = 0; i < numSteps; i++)
 		{
 			float pointPosition = step * i;
-			if (Mathf.Abs(currentAngle - pointPosition) < dist)
+			float pointDist = Mathf.Abs(currentAngle - pointPosition);
+			if (pointDist < dist)
 			{
-				dist = Mathf.Abs(currentAngle - pointPosition);
+				dist = pointDist;
 				closest = pointPosition;
 			}
 		}
