@@ -356,7 +356,7 @@ public class PhotonServerController : MonoBehaviour
 			if(!short.TryParse(enemyData[4], out song)
 				|| !short.TryParse(enemyData[5], out difficulty)
 				|| !short.TryParse(enemyData[6], out bpm)
-				|| song < 1 || song > ((System.Collections.ICollection)SongsManager.songs).Count
+				|| song < 1 || song > SongsManager.songs.Count
 				|| !Enum.IsDefined(typeof(GameManager.GameDifficulies), (GameManager.GameDifficulies)difficulty))
 			{
 				Debug.LogWarning("Invalid match settings received.");
@@ -365,7 +365,7 @@ public class PhotonServerController : MonoBehaviour
 		}
 		
 		GameManager.userEnemy = new UserManager.User();
-		GameManager.userEnemy.name = enemyData[0].ToString();
+		GameManager.userEnemy.name = enemyData[0];
 		GameManager.userEnemy.games_played =  gamesPlayed;
 		GameManager.userEnemy.games_win =  gamesWin;
 		GameManager.userEnemy.characterSelectedId = characterId;
