@@ -52,7 +52,7 @@ public class NoteKeyClass : MonoBehaviour
 			this.animator.speed = 1f;
 			// The spawn animation is advanced by how far the music has passed one second before
 			// the key's time, so late-spawned keys stay in sync with the song.
-			this.animator.SetTime((double) (BaseRhythmGame.musicSource.time - (this.keyEvent.time - 1f)));
+			this.animator.SetTime(BaseRhythmGame.musicSource.time - (this.keyEvent.time - 1f));
 		}
 		if (this.keyEvent.noteType == NoteKeyClass.NoteTypes.NORMAL || this.keyEvent.noteType == NoteKeyClass.NoteTypes.HOLD)
 		{

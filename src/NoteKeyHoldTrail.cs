@@ -93,9 +93,9 @@ public class NoteKeyHoldTrail : MonoBehaviour
 			Debug.LogWarning("ERROR DE PARENTS!");
 			this.DisableKey();
 		}
-		Vector3 vector = this.camera.WorldToScreenPoint(base.transform.position);
+		Vector3 startScreenPoint = this.camera.WorldToScreenPoint(base.transform.position);
 		// Until an end key exists, the target is a fixed world point 15 units up.
-		Vector3 vector2 = this.camera.WorldToScreenPoint(new Vector3(0f, 15f, 0f));
+		Vector3 endScreenPoint = this.camera.WorldToScreenPoint(new Vector3(0f, 15f, 0f));
 		if (this.noteKeyStart != null && this.noteKeyStart.gameObject.activeSelf)
 		{
 			base.transform.position = this.noteKeyStart.position;
@@ -107,14 +107,14 @@ public class NoteKeyHoldTrail : MonoBehaviour
 		}
 		if (this.noteKeyEnd != null)
 		{
-			vector2 = this.camera.WorldToScreenPoint(this.noteKeyEnd.position);
+			endScreenPoint = this.camera.WorldToScreenPoint(this.noteKeyEnd.position);
 		}
-		Vector3 vector3 = vector2 - vector;
+		Vector3 trailSize = endScreenPoint - startScreenPoint;
 		// The height is reduced by 50 pixels and clamped to the screen, then eased at 8 per second
 		// so it does not jump.
-		vector3.y -= 50f;
-		vector3.y = Mathf.Clamp(vector3.y, 0f, (float) Screen.height);
-		this.lastTrailHeight = Vector3.Lerp(this.lastTrailHeight, vector3, Time.deltaTime * 8f);
+		trailSize.y -= 50f;
+		trailSize.y = Mathf.Clamp(trailSize.y, 0f, Screen.height);
+		this.lastTrailHeight = Vector3.Lerp(this.lastTrailHeight, trailSize, Time.deltaTime * 8f);
 		this.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.lastTrailHeight.y);
 		if (this.isBeingHolded)
 		{
