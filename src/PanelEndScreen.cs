@@ -89,9 +89,9 @@ public class PanelEndScreen : MonoBehaviour
 			this.buttonDoubleCurrency.SetActive(false);
 			// Adding three times the earned currency makes the total four times as much. For
 			// example, 100 earned gives 300 more, for a total of 400.
-			int num = GameManager.currencyEarned * 3;
-			UserManager.AddCurrency(num);
-			GameManager.currencyEarned += num;
+			int bonusCurrency = GameManager.currencyEarned * 3;
+			UserManager.AddCurrency(bonusCurrency);
+			GameManager.currencyEarned += bonusCurrency;
 			GameManager.instanceRef.gameView.Open_EndScreen();
 			AnalyticsManager.ReportEvent("ButtonScoreX4");
 			UserManager.SaveUserLocalData();
