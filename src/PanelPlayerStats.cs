@@ -17,8 +17,7 @@ public class PanelPlayerStats : MonoBehaviour
 	/// </summary>
 	public void Initialize(Player player)
 	{
-		Sprite sprite = Resources.Load<Sprite>("CharactersThumbs/" + player.characterModel);
-		this.thumb.sprite = sprite;
+		this.thumb.sprite = Resources.Load<Sprite>("CharactersThumbs/" + player.characterModel);
 		if (player.isWinner)
 		{
 			this.textWinLoose.text = LanguageManager.GetString("victory");
@@ -34,17 +33,6 @@ public class PanelPlayerStats : MonoBehaviour
 		// player.
 		player.keysCorrect = Mathf.Clamp(player.keysCorrect, 0, MidiParser.numKeys);
 		this.textStat1.text = Utils.GetIntFormated(player.score);
-		this.textStat2.text = string.Concat(new object[]
-		{
-			LanguageManager.GetString("key_correct"),
-			": ",
-			player.keysCorrect,
-			"/",
-			MidiParser.numKeys,
-			"\n",
-			LanguageManager.GetString("key_wrong"),
-			": ",
-			player.keysWrong
-		});
+		this.textStat2.text = LanguageManager.GetString("key_correct") + ": " + player.keysCorrect + "/" + MidiParser.numKeys + "\n" + LanguageManager.GetString("key_wrong") + ": " + player.keysWrong;
 	}
 }
