@@ -25,7 +25,6 @@ public class MusicMidiLoader
 		string bundleUrl = Path.Combine(LocalStorage.GetLocalPath(), "song_" + selectedSong + "/songs");
 		bundleRequest = AssetBundle.LoadFromFileAsync(bundleUrl);
 		yield return bundleRequest;
-		string wavFile;
 		if (bundleRequest == null || bundleRequest.assetBundle == null)
 		{
 			Debug.Log("Loading Bundle from local: Null!");
@@ -35,13 +34,13 @@ public class MusicMidiLoader
 		{
 			// The asset name is the song number and the lowercased difficulty, for example
 			// "3_hard".
-			wavFile = selectedSong + "_" + GameManager.gameDifficulty.ToString().ToLower();
+			string wavFile = selectedSong + "_" + GameManager.gameDifficulty.ToString().ToLower();
 			Debug.Log("Bundle loaded, loading WAV: " + wavFile);
-			UnityEngine.Object clip = bundleRequest.assetBundle.LoadAsset(wavFile) as AudioClip;
+			AudioClip clip = bundleRequest.assetBundle.LoadAsset(wavFile) as AudioClip;
 			yield return clip;
 			Debug.Log("Music loaded from local :D");
 			GameManager.instanceRef.musicLoaded = true;
-			GameManager.instanceRef.rhythmGame.SetAudioClip((AudioClip) clip);
+			GameManager.instanceRef.rhythmGame.SetAudioClip(clip);
 			clip = null;
 		}
 		if (bundleRequest != null && bundleRequest.assetBundle != null)
@@ -53,19 +52,19 @@ public class MusicMidiLoader
 		Resources.UnloadUnusedAssets();
 		// The chart path uses the difficulty name without lowercasing it, unlike the audio asset
 		// name.
-		wavFile = Path.Combine(LocalStorage.GetLocalPath(), "song_" + selectedSong + "/" + GameManager.gameDifficulty + ".mid");
-		Debug.Log("Start downloading MIDI: " + wavFile);
+		string midiFile = Path.Combine(LocalStorage.GetLocalPath(), "song_" + selectedSong + "/" + GameManager.gameDifficulty + ".mid");
+		Debug.Log("Start downloading MIDI: " + midiFile);
 		// The MIDI file is read synchronously by the constructor; a file it cannot read leaves no
 		// chart. The WWW is used only for its error text.
 		try
 		{
-			GameManager.instanceRef.midiParser.midi = new MidiFile(wavFile);
+			GameManager.instanceRef.midiParser.midi = new MidiFile(midiFile);
 		}
 		catch (Exception)
 		{
 			GameManager.instanceRef.midiParser.midi = null;
 		}
-		WWW www = new WWW(wavFile);
+		WWW www = new WWW(midiFile);
 		yield return GameManager.instanceRef.midiParser.midi;
 		if (GameManager.instanceRef.midiParser.midi == null)
 		{
@@ -74,7 +73,7 @@ public class MusicMidiLoader
 		}
 		else
 		{
-			Debug.Log("Getting midi OK: " + wavFile);
+			Debug.Log("Getting midi OK: " + midiFile);
 			GameManager.instanceRef.midiParser.Initialize();
 		}
 		www.Dispose();
