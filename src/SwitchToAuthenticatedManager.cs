@@ -28,9 +28,9 @@ public class SwitchToAuthenticatedManager : MonoBehaviour
         IdentityManager.Instance.OnSwitchComplete += OnSwitchCompleted;
 
         // The calculator is built from the local user as it stands after the save.
-        PlayerDataWorthCalculator calculateGameValueMethod = new PlayerDataWorthCalculator(UserManager.user);
+        PlayerDataWorthCalculator worthCalculator = new PlayerDataWorthCalculator(UserManager.user);
 
-        IdentityManager.Instance.calculateGameValue = new IdentityManager.CalculateGameValue(calculateGameValueMethod.CalculateWorth);
+        IdentityManager.Instance.calculateGameValue = worthCalculator.CalculateWorth;
         IdentityManager.Instance.SwitchToAuthenticated(typeof(UserManager.User));
     }
 
