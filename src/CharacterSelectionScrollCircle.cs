@@ -95,7 +95,6 @@ public class CharacterSelectionScrollCircle : MonoBehaviour {
 
 		} 
 
-		int id = 0;
 		foreach (var item in buttons)
 		{
 			if(item!=null)
@@ -117,8 +116,6 @@ public class CharacterSelectionScrollCircle : MonoBehaviour {
 					item.transform.localScale = Vector3.Lerp(item.transform.localScale, new Vector3(1f,1f,1f), Time.deltaTime*8);
 				}
 			}
-
-			id += 1;
 		}
 	}
 
