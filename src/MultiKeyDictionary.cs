@@ -25,6 +25,6 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
 	{
 		Dictionary<T2, T3> dictionary = null;
 		base.TryGetValue(key1, out dictionary);
-		return !(dictionary == null) && dictionary.ContainsKey(key2);
+		return dictionary != null && dictionary.ContainsKey(key2);
 	}
 }
