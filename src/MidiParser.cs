@@ -145,17 +145,17 @@ public class MidiParser : MonoBehaviour {
 	void CreateNewHoldKey (MidiEvent lastKey, int ticksPerQuarter, int keyLenght){
 
 		if (lastKeyAdded != null) {
-			MidiKeyEvent keyToAdd2 = new MidiKeyEvent();
+			MidiKeyEvent holdEndKey = new MidiKeyEvent();
 			// The end time is the start tick plus the length, converted the same way as the start
 			// time.
-			keyToAdd2.time = (float)(lastKey.AbsoluteTime+keyLenght)/ticksPerQuarter*GameManager.instanceRef.rhythmGame.musicBpmTick;
+			holdEndKey.time = (float)(lastKey.AbsoluteTime+keyLenght)/ticksPerQuarter*GameManager.instanceRef.rhythmGame.musicBpmTick;
 			numTrails++;
 			lastKeyAdded.trailId = numTrails;
-			keyToAdd2.trailId = numTrails;
+			holdEndKey.trailId = numTrails;
 
-			keyToAdd2.noteType = NoteKeyClass.NoteTypes.NOTE_OFF;
-			keyToAdd2.note = lastKeyAdded.note;
-			midiKeyEvents.Add (keyToAdd2);
+			holdEndKey.noteType = NoteKeyClass.NoteTypes.NOTE_OFF;
+			holdEndKey.note = lastKeyAdded.note;
+			midiKeyEvents.Add (holdEndKey);
 
 			return;
 
