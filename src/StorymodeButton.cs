@@ -36,11 +36,9 @@ public class StorymodeButton : MonoBehaviour
 			isLocked = true;
 		}
 		
-		Sprite spriteUser;
 		// The thumbnail is loaded by enemy id from Resources; a missing asset leaves the sprite
 		// null.
-		spriteUser = Resources.Load<Sprite>("StoryThumbs/"+story.enemyId);
-		thumb.sprite = spriteUser;
+		thumb.sprite = Resources.Load<Sprite>("StoryThumbs/"+story.enemyId);
 		
 		UpdateUIStyle();
 	}
